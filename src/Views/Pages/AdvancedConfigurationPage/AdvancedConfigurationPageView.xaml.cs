@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using InstallerUI.Views.Pages.FeaturesPage;
+using InstallerUI.Views.Pages.InstanceConfigurationPage;
+
+namespace InstallerUI.Views.Pages.AdvancedConfigurationPage
+{
+    /// <summary>
+    /// Interaction logic for AdvancedConfigurationPageView.xaml
+    /// </summary>
+    public partial class AdvancedConfigurationPageView : System.Windows.Controls.UserControl
+    {
+        public AdvancedConfigurationPageView(WizardViewModel wizardViewModel)
+        {
+            // Setting DataContext before InitializeComponent lets XAML bindings resolve against
+            // this view model from the start.
+            DataContext = new AdvancedConfigurationViewModel(wizardViewModel);
+            InitializeComponent();
+        }
+    }
+}
