@@ -18,7 +18,7 @@ namespace InstallerUI.Common
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return new Uri(string.Format((string)parameter, (string)value));
+            return new Uri(string.Format((string)parameter, (string)value), UriKind.RelativeOrAbsolute);
         }
         /// <summary>
         /// One-way conversion only.

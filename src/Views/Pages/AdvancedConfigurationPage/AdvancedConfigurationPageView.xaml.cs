@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using InstallerUI.Views.Pages.FeaturesPage;
-using InstallerUI.Views.Pages.InstanceConfigurationPage;
 
 namespace InstallerUI.Views.Pages.AdvancedConfigurationPage
 {
