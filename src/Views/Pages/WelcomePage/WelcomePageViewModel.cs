@@ -67,7 +67,7 @@ namespace InstallerUI.Views.Pages.WelcomePage
         {
             CanCancel = true;
             CanGoToPreviousPage = false;
-            CanGoToNextPage = true;
+            CanGoToNextPage = false;
 
             // This is set to Install up front. The Next command sets the final action from
             // IncomingLaunchAction.
