@@ -12,7 +12,6 @@ namespace InstallerUI.Views.Pages.ProgressPage
         private readonly BundleInfo _bundleInfo = BundleInfoLoader.Load();
         private ActionType _currentAction;
         private string _currentPackage;
-        private int _progress;
         private int _cacheProgress;
         private int _executeProgress;
 
@@ -41,7 +40,7 @@ namespace InstallerUI.Views.Pages.ProgressPage
             Bootstrapper.CacheAcquireProgress += (sender, e) =>
             {
                 _cacheProgress = e.OverallPercentage;
-                Progress = (_cacheProgress + _executeProgress) / 2;
+                OnPropertyChanged(nameof(Progress));
             };
             Bootstrapper.ExecutePackageBegin += (sender, e) =>
             {
@@ -51,7 +50,7 @@ namespace InstallerUI.Views.Pages.ProgressPage
             Bootstrapper.ExecuteProgress += (sender, e) =>
             {
                 _executeProgress = e.OverallPercentage;
-                Progress = (_cacheProgress + _executeProgress) / 2;
+                OnPropertyChanged(nameof(Progress));
             };
         }
 
@@ -79,14 +78,12 @@ namespace InstallerUI.Views.Pages.ProgressPage
             }
         }
 
+        /// <summary>
+        /// The mean of the cache and execute overall percentages.
+        /// </summary>
         public int Progress
         {
-            get { return _progress; }
-            private set
-            {
-                _progress = value;
-                OnPropertyChanged(nameof(Progress));
-            }
+            get { return (_cacheProgress + _executeProgress) / 2; }
         }
 
         private string GetDisplayName(string packageId)
