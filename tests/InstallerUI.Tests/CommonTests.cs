@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using InstallerUI.Common;
 using InstallerUI.Views;
 using InstallerUI.Views.Pages.ProgressPage;
