@@ -14,7 +14,7 @@ namespace InstallerUI.Example
         private static void Main()
         {
             var engine = new BurnEngine(LaunchAction.Install);
-            engine.Variables["WixBundleName"] = "LandeZa PhotoLab";
+            engine.Variables["WixBundleName"] = "Suite";
             engine.Variables["WixBundleVersion"] = "9.0.0.0";
             engine.Variables["DisplayVersion"] = "";
             engine.Packages.Add("CoreMsi");

@@ -63,7 +63,7 @@ namespace InstallerUI.Views
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            var body = ViewModel.LaunchAction == LaunchAction.Uninstall
+            var body = ViewModel.Bootstrapper.IncomingLaunchAction == LaunchAction.Uninstall
                 ? Localization.CancelUninstallDialogBody
                 : Localization.CancelInstallDialogBody;
             if (MessageBox.Show(this, body, Localization.CancelDialogTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
