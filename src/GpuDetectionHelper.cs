@@ -25,9 +25,10 @@ namespace InstallerUI
             {
                 using (var searcher = new ManagementObjectSearcher(
                     "SELECT Name FROM Win32_VideoController"))
+                using (var videoControllers = searcher.Get())
                 {
                     bool result = false;
-                    foreach (ManagementObject obj in searcher.Get())
+                    foreach (ManagementObject obj in videoControllers)
                     {
                         // Each WMI object is disposed as soon as its name is read.
                         using (obj)

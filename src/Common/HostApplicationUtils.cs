@@ -123,12 +123,12 @@ namespace InstallerUI.Common
                             // e.g. "16.0" gives 16.
                             var v = Convert.ToInt32(double.Parse(version, global::System.Globalization.CultureInfo.InvariantCulture));
                             string appName;
-                            // Maps the registry version to the marketed year: 23 gives 2023, 16
+                            // Maps the registry version to the marketed year: 23 gives 2025, 16
                             // gives 2018, and 15 or lower keeps the bare number, e.g. "Photoshop
                             // Elements 15 (64-Bit)".
                             if (v > 22)
                             {
-                                appName = "Photoshop Elements " + (v + 2000) + " (64-Bit)";
+                                appName = "Photoshop Elements " + (v + 2002) + " (64-Bit)";
                             } else if (v > 15)
                             {
                                 appName = "Photoshop Elements " + (v + 2002) + " (64-Bit)";

@@ -8,8 +8,8 @@ namespace InstallerUI.Common
     public static class NikUninstaller
     {
         /// <summary>
-        /// Runs an uninstall command silently and blocks until it exits, with no timeout. Failures
-        /// are only logged.
+        /// Runs an uninstall command silently and blocks until it exits, with no timeout. Its output
+        /// is read and dropped, so a full pipe never blocks it. Failures are only logged.
         /// </summary>
         private static void uninstallApplication(Action<string> logFunc, string uninstallString)
         {
@@ -43,8 +43,11 @@ namespace InstallerUI.Common
                 logFunc?.Invoke("Uninstall process trying to start");
                 p.Start();
                 logFunc?.Invoke("Uninstall process started");
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
                 p.WaitForExit();
                 logFunc?.Invoke("Uninstall process finished");
+                p.Dispose();
             }
             catch (Exception ex)
             {

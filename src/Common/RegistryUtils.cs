@@ -25,9 +25,9 @@ namespace InstallerUI.Common
         public string NikPreviouslyInstalledVersionValue
         {
             // Yields null when either the key or the value is absent.
-            get { return openSoftwareNik()?.GetValue(PREVIOUSLY_INSTALLED_VERSION_KEY)?.ToString(); }
+            get { using (var key = openSoftwareNik()) return key?.GetValue(PREVIOUSLY_INSTALLED_VERSION_KEY)?.ToString(); }
             // CreateSubKey also opens an existing key.
-            set { createSoftwareNik()?.SetValue(PREVIOUSLY_INSTALLED_VERSION_KEY, value); }
+            set { using (var key = createSoftwareNik()) key?.SetValue(PREVIOUSLY_INSTALLED_VERSION_KEY, value); }
         }
     }
 }

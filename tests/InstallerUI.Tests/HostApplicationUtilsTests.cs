@@ -44,7 +44,7 @@ namespace InstallerUI.Tests
             Assert.Equal(@"C:\Common\Adobe\Plug-Ins\CC\", byName["Photoshop CC 2019 (64-Bit)"].pluginPath);
             Assert.Equal(0, byName["Photoshop CC (v 200.0) (64-Bit)"].type);
             Assert.Equal(@"C:\Elements16\", byName["Photoshop Elements 2018 (64-Bit)"].pluginPath);
-            Assert.Equal(1, byName["Photoshop Elements 2023 (64-Bit)"].type);
+            Assert.Equal(1, byName["Photoshop Elements 2025 (64-Bit)"].type);
             Assert.True(byName.ContainsKey("Photoshop Elements 15 (64-Bit)"));
             var lightroom = Assert.Single(hosts, host => host.type == 2);
             Assert.Contains(lightroom.appName, new[] { "Lightroom Classic CC 7 ", "Lightroom 6 " });

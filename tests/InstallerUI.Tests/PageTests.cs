@@ -50,6 +50,11 @@ namespace InstallerUI.Tests
 
             wizard.Bootstrapper.registryUtils.NikPreviouslyInstalledVersionValue = "4.0.1";
             Assert.Equal(Visibility.Collapsed, new WelcomePageViewModel(wizard).PreviouslyInstalledDownloadVisibility);
+
+            // A two-part version is shown with three parts, and still compares with the previous one.
+            var twoPart = new WelcomePageViewModel(NewWizard(NewEngine(LaunchAction.Uninstall, "5.0")));
+            Assert.Equal("5.0.0", twoPart.InstallerVersion);
+            Assert.Equal(Visibility.Visible, twoPart.PreviouslyInstalledDownloadVisibility);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
@@ -86,7 +87,8 @@ namespace InstallerUI.Views.Pages.WelcomePage
 
             var versionParts = version.Split('.');
             Array.Resize(ref versionParts, 3);
-            InstallerVersion = string.Join(".", versionParts);
+            // Missing parts count as 0, e.g. "5.0" shows as "5.0.0".
+            InstallerVersion = string.Join(".", versionParts.Select(part => part ?? "0"));
             // The same three-part string is stored on the bootstrapper.
             Bootstrapper.InstallerVersion = this.InstallerVersion;
 
@@ -146,9 +148,9 @@ namespace InstallerUI.Views.Pages.WelcomePage
         {
             get
             {
-                // Versions up to and including 1.2.12 get the "by Google" wording. Others show
-                // only the major number, e.g. 4.1.0 shows "4".
-                var version = _previouslyInstalledVersion <= versionByGoogle
+                // Versions up to and including 1.2.12, and no recorded version, get the "by Google"
+                // wording. Others show only the major number, e.g. 4.1.0 shows "4".
+                var version = _previouslyInstalledVersion == null || _previouslyInstalledVersion <= versionByGoogle
                     ? "by Google"
                     : _previouslyInstalledVersion.Major.ToString();
 
