@@ -63,9 +63,9 @@ namespace InstallerUI.Common
                             // logged and skipped. From "100.0" up, all versions share one plug-in
                             // folder, e.g. "130.0" gives "Photoshop CC 2019 (64-Bit)" and
                             // "<CommonFilesDir>\Adobe\Plug-Ins\CC\".
-                            if ((float.Parse(version, global::System.Globalization.CultureInfo.InvariantCulture) >= 100))
+                            if (float.Parse(version, CultureInfo.InvariantCulture) >= 100)
                             {
-                                if ((PHOTOSHOP_VERSION_MAP.ContainsKey(version)))
+                                if (PHOTOSHOP_VERSION_MAP.ContainsKey(version))
                                 {
                                     appName = PHOTOSHOP_VERSION_MAP[version];
                                 }
@@ -121,7 +121,7 @@ namespace InstallerUI.Common
                         {
                             // Convert.ToInt32 rounds the parsed number to the nearest integer,
                             // e.g. "16.0" gives 16.
-                            var v = Convert.ToInt32(double.Parse(version, global::System.Globalization.CultureInfo.InvariantCulture));
+                            var v = Convert.ToInt32(double.Parse(version, CultureInfo.InvariantCulture));
                             string appName;
                             // Maps the registry version to the marketed year: 23 gives 2025, 16
                             // gives 2018, and 15 or lower keeps the bare number, e.g. "Photoshop
