@@ -48,9 +48,9 @@ namespace InstallerUI.Views
         /// </summary>
         private LanguageInfo _language = _languages[0];
 
-        public LanguageViewModel(string currentlanguageName)
+        public LanguageViewModel(string currentLanguageName)
         {
-            CurrentLanguageName = currentlanguageName;
+            CurrentLanguageName = currentLanguageName;
         }
 
         public LanguageInfo[] LanguageList => _languages;

@@ -28,21 +28,21 @@ namespace InstallerUI.Views.Pages.WelcomePage
 
         public string Title { get; set; }
         
-        private bool _undestandRisk;
+        private bool _understandRisks;
         /// <summary>
         /// Ticking or unticking the risk checkbox enables or disables Next. Change is only raised
         /// when the value actually differs.
         /// </summary>
         public bool UnderstandRisks
         {
-            get { return _undestandRisk; }
+            get { return _understandRisks; }
             set
             {
-                if (_undestandRisk != value)
+                if (_understandRisks != value)
                 {
-                    _undestandRisk = value;
+                    _understandRisks = value;
                     OnPropertyChanged(nameof(UnderstandRisks));
-                    CanGoToNextPage = _undestandRisk;
+                    CanGoToNextPage = _understandRisks;
                 }
             }
         }
@@ -78,7 +78,7 @@ namespace InstallerUI.Views.Pages.WelcomePage
 
 
             // A non-empty DisplayVersion takes the place of the bundle version.
-            var displayVersion = this.Bootstrapper.Engine.StringVariables["DisplayVersion"].ToString();
+            var displayVersion = this.Bootstrapper.Engine.StringVariables["DisplayVersion"];
 
             this.Bootstrapper.Engine.Log(LogLevel.Standard, string.Format("DisplayVersion: {0}", displayVersion));
 
@@ -188,13 +188,13 @@ namespace InstallerUI.Views.Pages.WelcomePage
 
         private void initPreviouslyInstalledData()
         {
-            var prevInstalledVerson = Bootstrapper.registryUtils.NikPreviouslyInstalledVersionValue;
+            var previouslyInstalledVersion = Bootstrapper.registryUtils.NikPreviouslyInstalledVersionValue;
             // An empty value leaves both fields unset, and no download is offered.
-            if (string.IsNullOrEmpty(prevInstalledVerson))
+            if (string.IsNullOrEmpty(previouslyInstalledVersion))
                 return;
 
             // Throws on a string that is not a dotted version.
-            _previouslyInstalledVersion = new Version(prevInstalledVerson);
+            _previouslyInstalledVersion = new Version(previouslyInstalledVersion);
 
             // There is no download when the earlier major matches this installer's major.
             if (_previouslyInstalledVersion.Major == Version.Parse(InstallerVersion).Major)
