@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace InstallerUI.Views.Pages.AdvancedConfigurationPage
@@ -6,7 +5,7 @@ namespace InstallerUI.Views.Pages.AdvancedConfigurationPage
     /// <summary>
     /// Interaction logic for AdvancedConfigurationPageView.xaml
     /// </summary>
-    public partial class AdvancedConfigurationPageView : System.Windows.Controls.UserControl
+    public partial class AdvancedConfigurationPageView : UserControl
     {
         public AdvancedConfigurationPageView(WizardViewModel wizardViewModel)
         {

@@ -1,13 +1,11 @@
-using System.Windows;
 using System.Windows.Controls;
-using InstallerUI.Views.Pages.AdvancedConfigurationPage;
 
 namespace InstallerUI.Views.Pages.ConfigurationPage
 {
     /// <summary>
     /// Interaction logic for ConfigurationPageView.xaml
     /// </summary>
-    public partial class ConfigurationPageView : System.Windows.Controls.UserControl
+    public partial class ConfigurationPageView : UserControl
     {
         public ConfigurationPageView(WizardViewModel wizardViewModel)
         {

@@ -1,9 +1,11 @@
+using System.Windows.Controls;
+
 namespace InstallerUI.Views.Pages.FinishErrorPage
 {
     /// <summary>
     /// Interaction logic for FinishErrorPageView.xaml
     /// </summary>
-    public partial class FinishErrorPageView : System.Windows.Controls.UserControl
+    public partial class FinishErrorPageView : UserControl
     {
         public FinishErrorPageView(WizardViewModel wizardViewModel)
         {

@@ -1,9 +1,11 @@
+using System.Windows.Controls;
+
 namespace InstallerUI.Views.Pages.FinishPage
 {
     /// <summary>
     /// Interaction logic for FinishPageView.xaml
     /// </summary>
-    public partial class FinishPageView : System.Windows.Controls.UserControl
+    public partial class FinishPageView : UserControl
     {
         public FinishPageView(WizardViewModel wizardViewModel)
         {

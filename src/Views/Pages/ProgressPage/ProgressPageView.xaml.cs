@@ -1,9 +1,11 @@
+using System.Windows.Controls;
+
 namespace InstallerUI.Views.Pages.ProgressPage
 {
     /// <summary>
     /// Interaction logic for ProgressPageView.xaml
     /// </summary>
-    public partial class ProgressPageView : System.Windows.Controls.UserControl
+    public partial class ProgressPageView : UserControl
     {
         public ProgressPageView(WizardViewModel wizardViewModel)
         {

@@ -1,9 +1,11 @@
+using System.Windows.Controls;
+
 namespace InstallerUI.Views.Pages.WelcomePage
 {
     /// <summary>
     /// Interaction logic for WelcomePageView.xaml
     /// </summary>
-    public partial class WelcomePageView : System.Windows.Controls.UserControl
+    public partial class WelcomePageView : UserControl
     {
         public WelcomePageView(WizardViewModel wizardViewModel)
         {
