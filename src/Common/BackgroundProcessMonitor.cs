@@ -18,7 +18,7 @@ namespace InstallerUI.Common
         /// </summary>
         public static List<string> checkForBlockingProcess(Action<string> logFunc = null)
         {
-            List<String> blockingProcs = new List<string>();
+            List<string> blockingProcs = new List<string>();
 
             Process[] procsArray = Process.GetProcesses();
 
@@ -27,7 +27,7 @@ namespace InstallerUI.Common
             // block.
             Regex regex = new Regex("Color Efex|Analog Efex|Viveza|SHP3|SHP4|Dfine|Perspective|Silver Efex|HDR Efex|Photoshop|Lightroom|PhotoLab|(^Affinity)|(^Photo$)");
 
-            // remove dublicate process sessions like chrome
+            // remove duplicate process sessions like chrome
             List<Process> processList = procsArray.Distinct().ToList();
             var allProcNames = new List<string>(processList.Count);
             
